@@ -118,7 +118,7 @@ public class Game {
 
 	public static float Yaw(Transform t) {
 		var forward = Vector3.Transform(Vector3.UnitZ, t.rotation);
-		return MathF.Round(MathF.Atan2(forward.X, forward.Z) * 180 / MathF.PI, 2);
+		return MathF.Atan2(forward.X, forward.Z) * 180 / MathF.PI;
 	}
 
 	// What the screen shows: the scene, shown canvases, active objects, texts and animations.
@@ -130,7 +130,7 @@ public class Game {
 			+ string.Concat(live.Select(o => o.GetComponent<Text>()).Where(t => t != null).Select(t => $"\n{t.gameObject.name}: {t.text}"))
 			+ string.Concat(live.Select(o => o.GetComponent<Animation>()).Where(a => a?.clip != null).Select(a => $"\n{a.gameObject.name} plays {a.clip} at {a.transform.position}"));
 		if (script is gameplay game)
-			shown += $"\ntruck at {game.plyr.transform.position} turned {Yaw(game.plyr.transform)}, driving {(game.plyr.GetComponent<VehicleControl>().enabled ? "on" : "off")}, {game.plyr.rigidbody.constraints}";
+			shown += $"\ntruck at {game.plyr.transform.position} turned {Yaw(game.plyr.transform):0.##}, driving {(game.plyr.GetComponent<VehicleControl>().enabled ? "on" : "off")}, {game.plyr.rigidbody.constraints}";
 		if (Application.loadedLevelName == "MadLevel")
 			shown += "\nlevels: " + string.Join(", ", MadLevel.activeConfiguration.levels.Where(l => l.type == MadLevel.Type.Level)
 				.Select(l => l.name + (MadLevelProfile.IsCompleted(l.name) ? " (completed)" : "")));
