@@ -216,9 +216,8 @@ public class gameplay : MonoBehaviour {
 		}
 		else
 		{				
-			// A timeout after a delivery does not count as a failure once the success canvas is
-			// showing.
-			if(success.enabled == false)
+			// A timeout after a delivery does not count as a failure.
+			if(park == false)
 			{
 				failed.enabled = true;
 				timercanvas.enabled =false;

@@ -156,6 +156,8 @@ public class Jobs : Session {
 		Assert.True(Shown("success"));
 		Do("wait 80");
 		Assert.False(Shown("failed"));
+		Do("click nextlevel", "wait 2");
+		Assert.Equal("L4", MadLevel.arguments);
 	}
 
 	[Fact]
@@ -262,10 +264,10 @@ public class Rules : Session {
 	}
 
 	[Fact]
-	public void TimeoutBeforeTheSuccessPopupStallsIt() {
+	public void TimeoutWithinTheSuccessPopupsWaitIsNoFailure() {
 		Level(1);
-		Do("wait 77.5", "touch zone", "wait 12");
-		Assert.True(Shown("failed") && !Shown("success"));
-		Assert.Equal(0, Time.timeScale);
+		Do("wait 77.5", "touch zone", "wait 2");
+		Assert.True(Shown("success") && !Shown("failed"));
+		Assert.Equal(1, Time.timeScale);
 	}
 }
