@@ -258,7 +258,7 @@ public class gameplay : MonoBehaviour {
 	public void mainmenu()
 	{
 		
-		// Read by code outside this file; 2 is left as it stands.
+		// AdNetworkID_Android.loadMainMenu reads 2 as a return from a level.
 		PlayerPrefs.SetInt ("ad_flag",2);
 		PlayerPrefs.Save();
 
